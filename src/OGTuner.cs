@@ -76,7 +76,7 @@ public class OGTuner : BasePlugin, IOGTuner
     /// </summary>
     public void GetSheetValue()
     {
-        url = string.Format("https://sheets.googleapis.com/v4/spreadsheets/{0}/values/{1}?key={2}", spreadsheetId, range, apiKey);
+        url = string.Format(OGKey.OGSheetsUrl + "/v4/spreadsheets/{0}/values/{1}?key={2}", spreadsheetId, range, apiKey);
         StartCoroutine("GetTunerJsonFromSpreadsheet");
 
     }

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OGNativeHelper
+{
+    public string GetUniqueDeviceID()
+    {
+        return SystemInfo.deviceUniqueIdentifier;
+    }
+}
