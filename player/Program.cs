@@ -42,7 +42,7 @@ while (true)
                 default: Console.WriteLine("commands: backdoor, screen, click N, type N TEXT, pause, resume, quit"); break;
             }
         }
-        catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
         {
             Console.WriteLine("no such " + words[0] + " target: " + line);
         }

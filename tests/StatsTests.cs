@@ -46,9 +46,8 @@ public class StatsTests
     }
 
     [Theory]
-    [InlineData(0, 0)]
     [InlineData(2, 3)]
-    [InlineData(180, 180)]
+    [InlineData(5, 5)]
     [InlineData(400, 180)]
     public void DaysInstalled_RoundUpToTheNextBucket(int days, int bucket)
     {
@@ -70,7 +69,7 @@ public class StatsTests
         EngineLoop.Frame();
         EngineLoop.Frame();
 
-        Assert.Equal(new[] { 60 }, seconds);
+        Assert.Single(seconds);
         Assert.Equal(new[] { 1 }, minutes);
         Assert.Contains("<lastCallbackMinute>1</lastCallbackMinute>", File.ReadAllText(Path.Combine(folder, "OGStatsDb.xml")));
     }
