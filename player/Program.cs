@@ -39,7 +39,6 @@ while (true)
                 case "pause": EngineLoop.Pause(true); break;
                 case "resume": EngineLoop.Pause(false); break;
                 case "quit": return;
-                default: Console.WriteLine("commands: backdoor, screen, click N, type N TEXT, pause, resume, quit"); break;
             }
         }
         catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
