@@ -12,7 +12,7 @@ public static class GameObjectRoutes
 		var gameObjects = Object.FindObjectsOfType(typeof(GameObject));
 		foreach (var gameObject in gameObjects)
 		{
-			resultDocument += string.Format("\"{0}\", ", gameObject.name);
+			resultDocument += string.Format("\"{0}\", ", gameObject.name.Replace("\\", "\\\\").Replace("\"", "\\\""));
 		}
 
 		// Drops the trailing ", " after the last name; with no objects, the result is "[]".

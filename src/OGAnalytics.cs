@@ -647,6 +647,7 @@ public class OGAnalytics : BasePlugin, IOGAnalytics
 				Debug.Log("[OGAnalytics].PostData: error = "+www.error+", text = "+www.text);
 			}
 		}
+		www.Dispose();
 
 		// This runs on success and failure alike, so a failed upload still restarts the throttle
 		// and is counted as an upload.

@@ -38,7 +38,7 @@ public class OGStats : BasePlugin, IOGStats
 		{
 			db.appVersionsOpened = OGKey.AppVersion;
 		}
-		else if (!db.appVersionsOpened.Contains(OGKey.AppVersion))
+		else if (Array.IndexOf(db.appVersionsOpened.Split(','), OGKey.AppVersion) < 0)
 		{
 			db.appVersionsOpened += "," + OGKey.AppVersion;
 		}
@@ -133,9 +133,9 @@ public class OGStats : BasePlugin, IOGStats
 
     public void OGStats_onRemoteConfigRefreshedDelegate(bool isNewVersion)
     {
-        // With sampling off, the handler stays subscribed and returns on each refresh; with it on,
-        // it runs once and unsubscribes at the end.
-        if (!TechMgr.Remote.Config.OGAnalyticsEnableSampling)
+        // With sampling off, or once a launch has drawn, the handler stays subscribed and returns on
+        // each refresh; else it draws once and unsubscribes at the end.
+        if (!TechMgr.Remote.Config.OGAnalyticsEnableSampling || db.isUserAlreadyBeSampled)
         {
             return;
         }

@@ -111,6 +111,7 @@ public class OGTuner : BasePlugin, IOGTuner
             else
             {
                 TechMgr.Tuner.selectedABSet = TechMgr.Tuner.TunerDB.ABSet[0];
+                tunerSelectedSetOrder = 0;
             }
 
             if (TechMgr.Tuner.OnTunerLoadedDelegate != null)

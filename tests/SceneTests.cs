@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text.Json;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
@@ -53,10 +54,10 @@ public class SceneTests
     public void ObjectList_ListsTheActiveGameObjects()
     {
         string server = StartServer();
-        new GameObject("Shown");
+        new GameObject("Shown \"1\" \\ 2");
         new GameObject("Hidden").SetActive(false);
 
-        Assert.Equal("[\"Server\", \"Shown\"]", Get(server + "/object/list.json").Body);
+        Assert.Equal(new[] { "Server", "Shown \"1\" \\ 2" }, JsonSerializer.Deserialize<string[]>(Get(server + "/object/list.json").Body));
         Assert.Equal(HttpStatusCode.NotFound, Get(server + "/object/none.json").Status);
     }
 

@@ -104,6 +104,22 @@ public class StatsTests
     }
 
     [Fact]
+    public void RemoteConfigRefresh_KeepsTheDrawOfAnEarlierLaunch()
+    {
+        string folder = Game.Start();
+        TechMgr.Stats.db.isUserAlreadyBeSampled = true;
+        TechMgr.Datastore.SaveModelToDisk<OGStatsDb>();
+        using var services = new FakeServices(path => path == "/remote-config" ? "{\"OGAnalyticsEnableSampling\":true,\"OGAnalyticsSamplingProbability\":100}" : null);
+        Game.Start(folder, services.Url);
+        bool refreshed = false;
+        TechMgr.Remote.onRemoteConfigRefreshedDelegate += isNew => refreshed = true;
+
+        Game.FramesUntil(() => refreshed);
+
+        Assert.False(TechMgr.Stats.db.isUserInSampleRange);
+    }
+
+    [Fact]
     public void RemoteConfig_IsFetchedAndReportedAsNew()
     {
         using var services = new FakeServices(path => path == "/remote-config" ? "{\"OGAnalyticsUploadIntervalInSeconds\":10}" : null);
