@@ -9,7 +9,7 @@ public class OGCrashlytics : BasePlugin, IOGCrashlytics
 
 	public override void Init()
     {
-		var go = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Fabric"), this.gameObject.transform);
+		var go = GameObject.Instantiate(Resources.Load<GameObject>("Fabric"), this.gameObject.transform);
 		go.name = "~" + go.name.Replace("(Clone)", string.Empty);
 
 		// Assumes the prefab's first child hosts FabricInit and the second hosts CrashlyticsInit;

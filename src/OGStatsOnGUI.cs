@@ -51,7 +51,7 @@ public class OGStatsOnGUI : MonoBehaviour
                 GUILayout.Label("全部記憶體：" + RamInfo.memtotal / 1000 + " MB", guiStyle);
                 GUILayout.Label("已用記憶體：" + RamInfo.active / 1000 + " MB", guiStyle);
                 GUILayout.Label("可用記憶體：" + (RamInfo.memtotal - RamInfo.active) / 1000 + " MB", guiStyle);
-                GUILayout.Label("記憶體使用率：" + (((float)RamInfo.active) / ((float)RamInfo.memtotal) * 100f).ToString("0.0") + " %", guiStyle);
+                GUILayout.Label("記憶體使用率：" + ((float)RamInfo.active / RamInfo.memtotal * 100f).ToString("0.0") + " %", guiStyle);
             }
             
             GUILayout.Label("\nMemory Usage :", guiStyle);

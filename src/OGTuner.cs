@@ -200,7 +200,7 @@ public class OGTuner : BasePlugin, IOGTuner
             }
             else
             {
-                tunerSelectedSetOrder = (sbyte)(TechMgr.Tuner.TunerDB.ABSet.Count - 1);
+                tunerSelectedSetOrder = TechMgr.Tuner.TunerDB.ABSet.Count - 1;
             }
         }
 
