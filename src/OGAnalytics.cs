@@ -339,8 +339,8 @@ public class OGAnalytics : BasePlugin, IOGAnalytics
 				// Reads the last stored session, so numOfSessions must stay equal to
 				// sessions.Count.
 				if (m_autoDb.numOfSessions >= 1) {
-					DateTime tmp = m_autoDb.sessions[m_autoDb.sessions.Count - 1].sessionEndsAtDT;
-					tmpSessionGapInMinutes = (int)(m_autoDb.currentSessionStartAt - tmp).TotalMinutes;
+					DateTime lastSessionEndsAt = m_autoDb.sessions[m_autoDb.sessions.Count - 1].sessionEndsAtDT;
+					tmpSessionGapInMinutes = (int)(m_autoDb.currentSessionStartAt - lastSessionEndsAt).TotalMinutes;
 				}
 
 				// Closes the session that ran from the previous start to the last pause. Indexes

@@ -79,8 +79,7 @@ public class OGStatsOnGUI : MonoBehaviour
 
         public static string[] GetMemInfoArray()
         {
-            string[] MemInfoArray = File.ReadAllLines(dataPath);
-            return MemInfoArray;
+            return File.ReadAllLines(dataPath);
         }
 
         public static int Update()
