@@ -1,11 +1,11 @@
 ///  <summary>
-///  Contains things which are used by C-UDLR to control what can be called within the standalone player,
+///  Contains things which are used by CUDLR to control what can be called within the standalone player,
 ///  via a web browser.
 ///  </summary>
 namespace CUDLR
 {
 	/// <summary>
-	/// Attribute class which makes the method callable via the C-UDLR interface.
+	/// Attribute class which makes the method callable via the CUDLR interface.
 	/// The method should be inside a class and the static method should have
 	/// the following signature:
 	///
